@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" CodeBehind="ServiceDemo.asmx.cs" Class="WebServiceDemo.ServiceDemo" %>
