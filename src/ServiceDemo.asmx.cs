@@ -42,6 +42,8 @@ namespace WebServiceDemo
         {
             if (Session["BlockSize"] == null)
                 Session["BlockSize"] = 1024;
+            if (Session["reader"] != null)
+                ((BinaryReader)Session["reader"]).Close();
             string baseFolder = Server.MapPath(".");
             FileName = baseFolder + "\\" + filename;
             try
@@ -74,6 +76,11 @@ namespace WebServiceDemo
                 BinaryReader reader = (BinaryReader)Session["reader"];
                 int BlockSize = (int)Session["BlockSize"];
                 Block = reader.ReadBytes(BlockSize);
+                if (Block.Length == 0)
+                {
+                    reader.Close();
+                    Session["reader"] = null;
+                }
             }
             return Block;
         }

@@ -33,6 +33,7 @@ for f in missing ../Makefile; do
     check "FileIs $f" "$(soap c FileIs "<filename>$f</filename>")" false
     check "GetBlock after FileIs $f" "$(soap c GetBlock)" ""
 done
+check "files left open: b's alone" "$(ls -l /proc/[0-9]*/fd 2>/dev/null | grep -c "$F\$")" 1
 
 check "JSON call" "$(curl -s -H 'Content-Type: application/json' -d '{"filename":"ServiceDemo.asmx"}' $U/FileIs)" '{"d":true}'
 
