@@ -41,7 +41,7 @@ namespace WebServiceDemo
         public bool FileIs(string filename)
         {
             if (Session["BlockSize"] == null)
-                Session["BlockSize"] = 1024;
+                Session["BlockSize"] = BlockSize;
             if (Session["reader"] != null)
                 ((BinaryReader)Session["reader"]).Close();
             string baseFolder = Server.MapPath(".");
